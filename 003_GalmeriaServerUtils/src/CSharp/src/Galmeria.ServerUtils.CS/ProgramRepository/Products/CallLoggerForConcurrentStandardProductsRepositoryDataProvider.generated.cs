@@ -1,0 +1,87 @@
+namespace Galmeria.ServerUtils.ProgramRepository.Products
+{
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()]
+    [global::Galmeria.Interceptors.InterceptorProxyClassAttribute()]
+    internal sealed class CallLoggerForConcurrentStandardProductsRepositoryDataProvider : global::Galmeria.ServerUtils.ProgramRepository.Products.IConcurrentStandardProductsRepositoryDataProvider
+    {
+        private readonly global::Galmeria.ModelsRepository.BasicData.IConcurrentProgramProductProvider _item0;
+        private readonly global::Galmeria.ModelsRepository.BasicData.IConcurrentReadWriteProgramProductProvider _item1;
+        private readonly global::Galmeria.ServerUtils.ProgramRepository.Products.IConcurrentReadWriteStandardProductDataProvider _item2;
+        private readonly global::Galmeria.ServerUtils.ProgramRepository.Products.IConcurrentStandardProductsRepositoryDataProvider _item3;
+        private readonly global::Prisarix.Common.Logging.ILogger _logger;
+        internal CallLoggerForConcurrentStandardProductsRepositoryDataProvider(object __value, global::Prisarix.Common.Logging.ILogger logger)
+        {
+            global::Guard.ThrowIf.Argument.IsNull(__value, nameof(__value));
+            global::Guard.ThrowIf.Argument.IsNull(logger, nameof(logger));
+            this._logger = logger;
+            this._item0 = (global::Galmeria.ModelsRepository.BasicData.IConcurrentProgramProductProvider)__value;
+            this._item1 = (global::Galmeria.ModelsRepository.BasicData.IConcurrentReadWriteProgramProductProvider)__value;
+            this._item2 = (global::Galmeria.ServerUtils.ProgramRepository.Products.IConcurrentReadWriteStandardProductDataProvider)__value;
+            this._item3 = (global::Galmeria.ServerUtils.ProgramRepository.Products.IConcurrentStandardProductsRepositoryDataProvider)__value;
+        }
+
+        public global::Prisarix.Collections.WriteProtected.Constant.List.ConstantList<global::Galmeria.ModelsRepository.BasicData.IProgramProductData> GetProducts()
+        {
+            var methodName = "Galmeria.ServerUtils.ProgramRepository.Products.ConcurrentStandardProductsRepositoryDataProvider.GetProducts";
+            var description = new global::System.Text.StringBuilder();
+            global::Prisarix.Common.Logging.LoggerExtensions.Debug(this._logger, "{MethodName} is called {Arguments}", methodName, description.ToString());
+            var stopwatch = global::System.Diagnostics.Stopwatch.StartNew();
+            try
+            {
+                var returnValue = this._item0.GetProducts();
+                stopwatch.Stop();
+                global::Prisarix.Common.Logging.LoggerExtensions.Debug(this._logger, "{MethodName} returns {ReturnValue} for {ElapsedTime} ms", methodName, returnValue, stopwatch.ElapsedMilliseconds);
+                return returnValue;
+            }
+
+            catch (global::System.Exception e)
+            {
+                global::Prisarix.Common.Logging.LoggerExtensions.Warning(this._logger, "{MethodName} throws {@Exception}", methodName, e);
+                throw;
+            }
+        }
+
+        public bool TryAdd(global::Galmeria.ModelsRepository.Products.IReadOnlyProduct product)
+        {
+            var methodName = "Galmeria.ServerUtils.ProgramRepository.Products.ConcurrentStandardProductsRepositoryDataProvider.TryAdd";
+            var description = new global::System.Text.StringBuilder();
+            description.Append($"Galmeria.ModelsRepository.Products.IReadOnlyProduct product = {product} ");
+            global::Prisarix.Common.Logging.LoggerExtensions.Debug(this._logger, "{MethodName} is called {Arguments}", methodName, description.ToString());
+            var stopwatch = global::System.Diagnostics.Stopwatch.StartNew();
+            try
+            {
+                var returnValue = this._item1.TryAdd(product);
+                stopwatch.Stop();
+                global::Prisarix.Common.Logging.LoggerExtensions.Debug(this._logger, "{MethodName} returns {ReturnValue} for {ElapsedTime} ms", methodName, returnValue, stopwatch.ElapsedMilliseconds);
+                return returnValue;
+            }
+
+            catch (global::System.Exception e)
+            {
+                global::Prisarix.Common.Logging.LoggerExtensions.Warning(this._logger, "{MethodName} throws {@Exception}", methodName, e);
+                throw;
+            }
+        }
+
+        public global::Prisarix.Collections.WriteProtected.Constant.Dictionary.ConstantDictionary<global::System.Type, global::Prisarix.Collections.WriteProtected.Constant.List.ConstantList<global::Galmeria.ModelsRepository.BasicData.IProgramProductData>> GetProductsByFamilies()
+        {
+            var methodName = "Galmeria.ServerUtils.ProgramRepository.Products.ConcurrentStandardProductsRepositoryDataProvider.GetProductsByFamilies";
+            var description = new global::System.Text.StringBuilder();
+            global::Prisarix.Common.Logging.LoggerExtensions.Debug(this._logger, "{MethodName} is called {Arguments}", methodName, description.ToString());
+            var stopwatch = global::System.Diagnostics.Stopwatch.StartNew();
+            try
+            {
+                var returnValue = this._item3.GetProductsByFamilies();
+                stopwatch.Stop();
+                global::Prisarix.Common.Logging.LoggerExtensions.Debug(this._logger, "{MethodName} returns {ReturnValue} for {ElapsedTime} ms", methodName, returnValue, stopwatch.ElapsedMilliseconds);
+                return returnValue;
+            }
+
+            catch (global::System.Exception e)
+            {
+                global::Prisarix.Common.Logging.LoggerExtensions.Warning(this._logger, "{MethodName} throws {@Exception}", methodName, e);
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Galmeria.Core.Container.Attributes;
+using Galmeria.Core.Container.LifetimeScopes;
+using Galmeria.ModelsRepository.BasicData.Leaders;
+using Galmeria.ModelsRepository.SpaceModel;
+
+namespace Galmeria.ServerUtils.Moving.DependencyProviders;
+
+[InstancePerRequest(typeof(IProjectLifetimeTag))]
+internal sealed class SlopeLeaderMovedFamilyDependencyProvider : LeaderMovedFamilyDependencyProvider<ISlopeLeader>
+{
+    /// <constructor />
+    public SlopeLeaderMovedFamilyDependencyProvider(IConcurrentProductInstanceTransformationProvider instanceTransformationProvider):
+        base(instanceTransformationProvider)
+    {
+        Guard.ThrowIf.Argument.IsNull(instanceTransformationProvider, nameof(instanceTransformationProvider));
+    }
+}

@@ -1,0 +1,9 @@
+using Galmeria.ModelsRepository.Objects;
+
+namespace Galmeria.ServerUtils.CloningPreprocessing
+{
+    internal interface ICloneableObjectChecker
+	{
+		bool CanBeCloned(IReadOnlyRepositoryObject targetObject);
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Galmeria.ServerUtils.FamilyTransformationAccessors
+{
+    internal interface IFamilyAccessor
+    {
+		Type BaseSupportingFamilyType { get; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Galmeria.ServerUtils.ImportToProject
+{
+	public enum ImportStrategy
+	{
+		ForceCloneObject,
+		SkipObjectIfExist,
+		RestoreOrCloneObject
+	}
+}

@@ -1,0 +1,12 @@
+using Galmeria.ModelsRepository.Connection;
+using Galmeria.ModelsRepository.DataProvider;
+using Galmeria.ModelsRepository.PredefinedFamilies;
+using Prisarix.Collections.WriteProtected.Constant.List;
+
+namespace Galmeria.ServerUtils.Moving.DependencyProviders
+{
+	public interface IMovedFamilyDependencyProvider
+	{
+		MovedObjectWithDependencies GetMovedFamilyDependencies(IReadOnlyPredefinedFamily family, ConstantList<ProductInstanceOrFamilyId> movedObjects, IRepositoryReadAccess connection);
+	}
+}

@@ -1,0 +1,18 @@
+using Galmeria.Core.Container.Attributes;
+using Galmeria.Core.Container.LifetimeScopes;
+
+
+namespace Galmeria.ServerUtils.Trace.Merge
+{
+	[InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]
+	internal sealed class ConcurrentSameSystemsPrecondition : IConcurrentTraceMergePrecondition
+	{
+		public bool Check(TraceForMerge traceToStretch, TraceForMerge traceToRemove)
+		{
+			Guard.ThrowIf.Argument.IsNull(traceToStretch, nameof(traceToStretch));
+			Guard.ThrowIf.Argument.IsNull(traceToRemove, nameof(traceToRemove));
+
+			return traceToStretch.SystemId.Equals(traceToRemove.SystemId);
+		}
+	}
+}

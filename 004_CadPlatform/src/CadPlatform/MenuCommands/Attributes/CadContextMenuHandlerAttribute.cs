@@ -1,0 +1,8 @@
+namespace Galmeria.CadPlatform.MenuCommands.Attributes
+{
+    /// <summary>
+    /// Атрибут, являющийся дескриптором данных, обрабатывающих контектное меню Cad
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class CadContextMenuHandlerAttribute : Attribute { }
+}

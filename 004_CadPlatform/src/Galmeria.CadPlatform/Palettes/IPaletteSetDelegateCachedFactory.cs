@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Palettes;
+
+public interface IPaletteSetDelegateCachedFactory
+{
+    IPaletteSetDelegate Provide(CadPaletteManager paletteManager, IConcurrentPaletteSetDescriptor paletteSetDescriptor);
+}

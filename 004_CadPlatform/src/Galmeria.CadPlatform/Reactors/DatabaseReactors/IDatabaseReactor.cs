@@ -1,0 +1,15 @@
+namespace Galmeria.CadPlatform.Reactors.DatabaseReactors;
+
+public interface IDatabaseReactor
+{
+    void ObjectAppended (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, ICadDbObjectReadOnly dbObject);
+    void ObjectUnAppended (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, ICadDbObjectReadOnly dbObject);
+    void ObjectReAppended (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, ICadDbObjectReadOnly dbObject);
+    void ObjectOpenedForModify (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, ICadDbObjectReadOnly dbObject);
+    void ObjectModified (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, ICadDbObjectReadOnly dbObject);
+    void ObjectErased (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, ICadDbObjectReadOnly dbObject, bool erased);
+    void HeaderSysVarWillChange (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, string name);
+    void HeaderSysVarChanged (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, string name);
+    void ProxyResurrectionCompleted (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database, string appName, ObjectId[] ids);
+    void Goodbye (CadEnvironment cadEnvironment, CadDatabaseReadonlyCookie database);
+}

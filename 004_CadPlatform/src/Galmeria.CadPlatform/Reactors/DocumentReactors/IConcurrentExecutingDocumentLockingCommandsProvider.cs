@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Reactors.DocumentReactors;
+
+public interface IConcurrentExecutingDocumentLockingCommandsProvider
+{
+    IEnumerable<ExecutingCommand> GetExecutingCommandsWithRelatedDocument();
+}

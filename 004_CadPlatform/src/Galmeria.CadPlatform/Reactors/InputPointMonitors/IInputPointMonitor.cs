@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Reactors.InputPointMonitors;
+
+public interface IInputPointMonitor
+{
+    InputPointMonitorResult MonitorInputPoint(CadEnvironment cadEnvironment, InputPointMonitorParameters inputPointMonitorParameters);
+}

@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Reactors.QuitReactors;
+
+public interface IQuitReactorListener
+{
+    Task<bool> IsQuitAvailableAsync();
+}

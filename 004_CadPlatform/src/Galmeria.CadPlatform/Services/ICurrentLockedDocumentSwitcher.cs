@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Services;
+
+public interface ICurrentLockedDocumentSwitcher
+{
+    CurrentLockedDocumentCookie WorkWithAndLock(CurrentDocumentSwitcher currentDocumentSwitcher, CadDocumentCookie document);
+}

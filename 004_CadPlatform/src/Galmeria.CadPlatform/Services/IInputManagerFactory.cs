@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Services;
+
+public interface IInputManagerFactory
+{
+    InputManager Create (CadInterop.Services.InputManager inputManager);
+}

@@ -1,0 +1,8 @@
+namespace Galmeria.CadPlatform.Tasks
+{
+    internal enum CadTaskStatus
+    {
+        Success,
+        Failed
+    }
+}

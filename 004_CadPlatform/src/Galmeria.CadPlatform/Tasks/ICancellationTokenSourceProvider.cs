@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Tasks;
+
+internal interface ICancellationTokenSourceProvider
+{
+    CancellationTokenSource CancellationTokenSource { get; }
+}

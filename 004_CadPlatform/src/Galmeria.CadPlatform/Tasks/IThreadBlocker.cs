@@ -1,0 +1,9 @@
+namespace Galmeria.CadPlatform.Tasks
+{
+    public interface IThreadBlocker
+    {
+        void Interrupt();
+        
+        void BlockThread(CancellationTokenSource tokenSource);
+    }
+}

@@ -1,0 +1,26 @@
+using Galmeria.Core.Container;
+using Galmeria.Core.Container.Attributes;
+using Galmeria.Core.Container.LifetimeScopes;
+using Galmeria.Container;
+using Galmeria.Container.Registration;
+using System.Collections.Generic;
+using System.Linq;
+using Prisarix.Common.Guard;
+
+namespace Galmeria.ModelsRepository.Graph.Adjusting
+{
+    [CustomRegistrator]
+    internal sealed class TraceGraphicSymbolFamilyGripProviderRegistrator : ICustomRegistrator<IProjectLifetimeTag>
+    {
+        public IReadOnlyList<IRegistration<IProjectLifetimeTag>> GetRegistrations(IGalmeriaTypesProvider typesProvider)
+        {
+            Guard.ThrowIf.Argument.IsNull(typesProvider, nameof(typesProvider));
+            return typesProvider
+                .TypesWithAttribute<TraceGraphicSymbolFamilyGripProviderAttribute>()
+                .ThrowIfNotAssignableTo<ITraceGraphicSymbolFamilyGripProvider>()
+                .Select(type => new PerRequestRegistration<IProjectLifetimeTag>(type))
+                .ToList();            
+        }
+        
+    }
+}

@@ -1,0 +1,3 @@
+namespace Galmeria.ParametricModeling;
+
+internal record struct ParametricGraphicKeyVariable(string Name, string Value);
