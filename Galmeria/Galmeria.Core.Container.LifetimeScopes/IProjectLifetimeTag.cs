@@ -1,0 +1,6 @@
+namespace Galmeria.Core.Container.LifetimeScopes;
+
+/// <summary>
+/// Тег области времени жизни открытого проекта.
+/// </summary>
+public interface IProjectLifetimeTag;

@@ -1,0 +1,3 @@
+namespace Galmeria.Core.Container.ProjectScope;
+
+internal sealed record ProjectLocation(string Directory) : IProjectLocation;

@@ -1,0 +1,9 @@
+namespace Galmeria.ModelsRepository.DataProviderAccess;
+
+public enum StripResult
+{
+    Success,
+    NotFoundCommit,
+    NonlocalCommit,
+    UnsavedChanges
+}

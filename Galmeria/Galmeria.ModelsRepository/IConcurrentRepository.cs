@@ -1,0 +1,16 @@
+using Galmeria.Collaboration.VCS;
+using Galmeria.ModelsRepository.DataProvider.TransactionDescriptions;
+
+namespace Galmeria.ModelsRepository;
+
+/// <summary>
+/// Репозиторий моделей открытого проекта.
+/// </summary>
+public interface IConcurrentRepository
+{
+    /// <summary>
+    /// Выполняет <paramref name="action"/> в транзакции записи; исключение действия откатывает транзакцию и
+    /// выходит к вызывающему.
+    /// </summary>
+    bool TryExecuteVCSWriteTransaction(Action<IVcsWriteConnection> action, TransactionDescription description);
+}

@@ -1,0 +1,9 @@
+namespace Guard;
+
+/// <summary>
+/// Те же проверки, что и <see cref="Prisarix.Common.Guard.ThrowIf"/>, под именем <c>Guard.ThrowIf</c>.
+/// </summary>
+public static class ThrowIf
+{
+    public static Prisarix.Common.Guard.ArgumentGuard Argument => Prisarix.Common.Guard.ThrowIf.Argument;
+}
