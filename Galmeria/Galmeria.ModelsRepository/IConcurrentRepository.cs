@@ -1,4 +1,5 @@
 using Galmeria.Collaboration.VCS;
+using Galmeria.ModelsRepository.Connection;
 using Galmeria.ModelsRepository.DataProvider.TransactionDescriptions;
 
 namespace Galmeria.ModelsRepository;
@@ -13,4 +14,11 @@ public interface IConcurrentRepository
     /// выходит к вызывающему.
     /// </summary>
     bool TryExecuteVCSWriteTransaction(Action<IVcsWriteConnection> action, TransactionDescription description);
+
+    /// <summary>
+    /// Изменяет объекты репозитория; изменения остаются незафиксированными до коммита.
+    /// </summary>
+    bool TryExecuteWriteTransaction(Action<RepositoryWriteAccess> action);
+
+    VcsHistory ReadVcsHistory();
 }

@@ -35,6 +35,7 @@ internal sealed class ConcurrentStripCommandHandler : IConcurrentRepositoryComma
 
             switch (stripResult)
             {
+                case StripResult.Success:
                 case StripResult.NotFoundCommit: break;
                 case StripResult.NonlocalCommit:
                     outputResult = FallibleCommandOutput.Fail(
