@@ -6,4 +6,8 @@ namespace Guard;
 public static class ThrowIf
 {
     public static Prisarix.Common.Guard.ArgumentGuard Argument => Prisarix.Common.Guard.ThrowIf.Argument;
+
+    public static Prisarix.Common.Guard.FieldGuard Field => Prisarix.Common.Guard.ThrowIf.Field;
+
+    public static Prisarix.Common.Guard.ConditionGuard Postcondition => Prisarix.Common.Guard.ThrowIf.Postcondition;
 }

@@ -51,6 +51,19 @@ namespace Galmeria.CadPlatform.CadInteropServicesExtensions
         /// </summary>
         public TCadDbObject? Current { get; private set; }
 
+        public bool MoveNext()
+        {
+            if (!_enumerator.MoveNext())
+            {
+                return false;
+            }
+
+            var isOpened = _openService.TryOpen<TCadDbObject>(_enumerator.Current, _openMode, out var cadDbObject);
+            ThrowIf.Postcondition.Failed(isOpened, "isOpened");
+            Current = cadDbObject;
+            return true;
+        }
+
         /// <summary>
         /// Выполняет определяемые приложением задачи, связанные с удалением, высвобождением или сбросом неуправляемых ресурсов.
         /// </summary>

@@ -1,4 +1,3 @@
-using Galmeria.CadInterop.CadDatabaseInheritors.Attributes;
 using Galmeria.CadInterop.Objects;
 using Galmeria.CadInterop.Services;
 using Prisarix.Common.InternationalSystemOfUnits;

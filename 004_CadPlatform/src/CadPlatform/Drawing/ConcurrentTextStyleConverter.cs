@@ -1,4 +1,3 @@
-using Galmeria.CadInterop.CadDatabaseInheritors;
 using Galmeria.CadInterop.Objects.Primitives;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;

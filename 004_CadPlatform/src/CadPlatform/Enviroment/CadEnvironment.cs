@@ -1,9 +1,8 @@
-using Galmeria.CadInterop.CadCommand.Jigging;
 using Galmeria.CadInterop.CustomOsnapMode;
 using Galmeria.CadInterop.EditorContextMenu;
 using Galmeria.CadInterop.Reactors.ApplicationReactors;
 using Galmeria.CadInterop.Services;
-using Nanosoft.Common.CodeConventions.Attributes;
+using Prisarix.Common.CodeConventions.Attributes;
 using Galmeria.CadInterop.ParametricModeling;
 using Galmeria.CadPlatform.Jiging;
 using Galmeria.CadPlatform.Palettes;
@@ -48,7 +47,7 @@ public readonly ref struct CadEnvironment
 
     public DocManager DocManager { get; }
 
-    public InputManager InputManager { get; }
+    public Services.InputManager InputManager { get; }
 
     public OpenCadObjectService OpenCadObjectService { get; }
 

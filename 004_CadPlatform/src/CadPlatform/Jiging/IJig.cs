@@ -3,8 +3,8 @@ using Galmeria.CadInterop.Jiging;
 using Galmeria.CadInterop.Objects;
 using Galmeria.CadInterop.Objects.Primitives;
 using Galmeria.CadInterop.Services;
-using Nanosoft.Common.InternationalSystemOfUnits;
-using Nanosoft.Common.ValueObjects.Common;
+using Prisarix.Common.InternationalSystemOfUnits;
+using Prisarix.Common.ValueObjects.Common;
 
 namespace Galmeria.CadPlatform.Jiging
 {
@@ -34,8 +34,8 @@ namespace Galmeria.CadPlatform.Jiging
             DragPrompt prompt,
             JigCursorType cursorType,
             UserInputControls inputControls, 
-            Action<T, Nanosoft.Common.ValueObjects.Common.Angle> sampler,
-            out Nanosoft.Common.ValueObjects.Common.Angle angle);
+            Action<T, Prisarix.Common.ValueObjects.Common.Angle> sampler,
+            out Prisarix.Common.ValueObjects.Common.Angle angle);
 
         /// <summary>
         /// Gets the jigged distance.
@@ -53,8 +53,8 @@ namespace Galmeria.CadPlatform.Jiging
             DragPrompt prompt,
             JigCursorType cursorType,
             UserInputControls inputControls,
-            Action<T, Nanosoft.Common.ValueObjects.Common.Distance> sampler,
-            out Nanosoft.Common.ValueObjects.Common.Distance distance);
+            Action<T, Prisarix.Common.ValueObjects.Common.Distance> sampler,
+            out Prisarix.Common.ValueObjects.Common.Distance distance);
 
         /// <summary>
         /// Gets the jigged point.

@@ -1,8 +1,7 @@
-using Galmeria.Container;
 using Galmeria.Core.Container;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;
-using Galmeria.Container.Registration;
+using Galmeria.Core.Container.Registration;
 
 namespace Galmeria.CadPlatform.MenuCommands
 {

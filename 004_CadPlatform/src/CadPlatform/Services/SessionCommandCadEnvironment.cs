@@ -30,7 +30,7 @@ public readonly ref struct SessionCommandCadEnvironment
 
     public DocManager DocManager => _environment.DocManager;
 
-    public InputManager InputManager => _environment.InputManager;
+    public Services.InputManager InputManager => _environment.InputManager;
 
     public OpenCadObjectService OpenCadObjectService => _environment.OpenCadObjectService;
 

@@ -1,7 +1,7 @@
 using System;
 using Galmeria.CadInterop.Objects.Primitives;
 using Galmeria.CadInterop.Services;
-using Nanosoft.Collections.WriteProtected.Constant.List;
+using Prisarix.Collections.WriteProtected.Constant.List;
 using Guard;
 
 namespace Galmeria.CadPlatform.CadInteropServicesExtensions

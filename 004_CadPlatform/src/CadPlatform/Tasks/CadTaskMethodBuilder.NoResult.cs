@@ -1,0 +1,6 @@
+namespace Galmeria.CadPlatform.Tasks;
+
+public sealed partial class CadTaskMethodBuilder
+{
+    private readonly struct CadTaskNoResult;
+}
