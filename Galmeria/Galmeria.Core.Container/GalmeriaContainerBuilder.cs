@@ -53,17 +53,31 @@ internal static class GalmeriaContainerBuilder
         return builder.Build();
     }
 
+    /// <summary>
+    /// Оборачивает экземпляр его прокси; освобождение идёт через внешний прокси, чтобы прокси видели его.
+    /// </summary>
     private static void WrapInProxies(
         IRegistrationBuilder<object, ConcreteReflectionActivatorData, SingleRegistrationStyle> registration, Type type)
     {
-        foreach (var prefix in ProxyPrefixes)
+        var proxies = ProxyPrefixes
+            .Select(prefix => type.Assembly.GetType($"{type.Namespace}.{prefix}{type.Name}"))
+            .Where(static proxy => proxy?.IsDefined(typeof(InterceptorProxyClassAttribute), false) == true)
+            .ToList();
+        if (proxies.Count == 0)
         {
-            var proxy = type.Assembly.GetType($"{type.Namespace}.{prefix}{type.Name}");
-            if (proxy?.IsDefined(typeof(InterceptorProxyClassAttribute), false) == true)
-            {
-                registration.OnActivating(e => e.ReplaceInstance(CreateProxy(proxy, e.Instance, e.Context)));
-            }
+            return;
         }
+
+        registration.ExternallyOwned().OnActivating(e =>
+        {
+            var instance = proxies.Aggregate(e.Instance, (inner, proxy) => CreateProxy(proxy!, inner, e.Context));
+            if (instance is IAsyncDisposable disposable)
+            {
+                e.Context.Resolve<ILifetimeScope>().Disposer.AddInstanceForAsyncDisposal(disposable);
+            }
+
+            e.ReplaceInstance(instance);
+        });
     }
 
     private static object CreateProxy(Type proxy, object instance, IComponentContext context)

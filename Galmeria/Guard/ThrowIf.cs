@@ -10,4 +10,6 @@ public static class ThrowIf
     public static Prisarix.Common.Guard.FieldGuard Field => Prisarix.Common.Guard.ThrowIf.Field;
 
     public static Prisarix.Common.Guard.ConditionGuard Postcondition => Prisarix.Common.Guard.ThrowIf.Postcondition;
+
+    public static Prisarix.Common.Guard.ConditionGuard Invariant => Prisarix.Common.Guard.ThrowIf.Invariant;
 }

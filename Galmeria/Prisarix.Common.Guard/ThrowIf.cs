@@ -13,6 +13,8 @@ public static class ThrowIf
     public static FieldGuard Field { get; } = new();
 
     public static ConditionGuard Postcondition { get; } = new("Postcondition");
+
+    public static ConditionGuard Invariant { get; } = new("Invariant");
 }
 
 public sealed class ArgumentGuard
@@ -31,6 +33,9 @@ public sealed class ArgumentGuard
 
         return this;
     }
+
+    public ArgumentGuard Negative(long value, [CallerArgumentExpression(nameof(value))] string? name = null) =>
+        value < 0 ? throw new ArgumentOutOfRangeException(name, value, "The value is negative") : this;
 
     /// <summary>
     /// Бросает, если структура-аргумент не инициализирована (<paramref name="isInitialized"/> ложно).

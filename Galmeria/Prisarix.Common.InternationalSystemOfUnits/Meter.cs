@@ -1,13 +1,22 @@
 namespace Prisarix.Common.InternationalSystemOfUnits;
 
 /// <summary>
-/// Длина в метрах.
+/// Длина в метрах; создаётся через <see cref="Access.ValueObjectsAccess.Meter"/>.
 /// </summary>
-public readonly record struct Meter(double Value) : IComparable<Meter>
+public readonly record struct Meter : IComparable<Meter>
 {
-    public int CompareTo(Meter other) => Value.CompareTo(other.Value);
+    private readonly double _value;
 
-    public static Meter Min(Meter left, Meter right) => left.Value <= right.Value ? left : right;
+    internal Meter(double value)
+    {
+        _value = value;
+    }
 
-    public static Meter Max(Meter left, Meter right) => left.Value >= right.Value ? left : right;
+    public double ValueInMeter() => _value;
+
+    public int CompareTo(Meter other) => _value.CompareTo(other._value);
+
+    public static Meter Min(Meter left, Meter right) => left._value <= right._value ? left : right;
+
+    public static Meter Max(Meter left, Meter right) => left._value >= right._value ? left : right;
 }

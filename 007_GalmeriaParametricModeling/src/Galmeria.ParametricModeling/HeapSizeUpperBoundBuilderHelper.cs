@@ -25,6 +25,20 @@ internal static class HeapSizeUpperBoundBuilderHelper
 		return HeapSizeUpperBoundBuilder.ForReferenceType<string>(Encoding.Unicode.GetByteCount(str));
 	}
 
+	internal static HeapSizeUpperBoundBuilder AreaSizeBuilder() => SizeCache[typeof(Area)];
+
+	internal static HeapSizeUpperBoundBuilder ConnectionPointInfoSizeBuilder(ConnectionPointInfo connectionPointInfo)
+	{
+		ThrowIf.Argument.IsNull(connectionPointInfo, nameof(connectionPointInfo));
+
+		return HeapSizeUpperBoundBuilder.ForReferenceType<ConnectionPointInfo>(
+			StringSizeBuilder(connectionPointInfo.Name),
+			SizeCache[typeof(TransformationMatrix)],
+			SizeCache[typeof(PipeProfileType)],
+			SizeCache[typeof(Length)],
+			SizeCache[typeof(Length)]);
+	}
+
 	private static ConstantDictionary<Type, HeapSizeUpperBoundBuilder> InitSizeCache()
 	{
 		var cache = ConstantDictionary.CreateBuilder<Type, HeapSizeUpperBoundBuilder>(capacity: 4);

@@ -47,14 +47,14 @@ internal sealed class ParametricGraphicKeyEqualityComparer : IFasterEqualityComp
         foreach (var variable in parametricGraphicKey.Variables)
         {
             realLen += Encoding.UTF8.GetBytes(
-                chars: variable.Name,
+                s: variable.Name,
                 charIndex: 0,
                 charCount: variable.Name.Length,
                 bytes: bytes,
                 byteIndex: realLen);
 
             realLen += Encoding.UTF8.GetBytes(
-                chars: variable.Value,
+                s: variable.Value,
                 charIndex: 0,
                 charCount: variable.Value.Length,
                 bytes: bytes,

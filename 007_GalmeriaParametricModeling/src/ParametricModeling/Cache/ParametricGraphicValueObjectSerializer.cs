@@ -1,4 +1,4 @@
-using Prisarix.Common.InternationalSystemOfUnits.Access.ValueObjectsAccess;
+using static Prisarix.Common.InternationalSystemOfUnits.Access.ValueObjectsAccess;
 using Prisarix.Common.ValueObjects.Common;
 using Vector3 = Prisarix.Common.ValueObjects.Common.Vector3;
 

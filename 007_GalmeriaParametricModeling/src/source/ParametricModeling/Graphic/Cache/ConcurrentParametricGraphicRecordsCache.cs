@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;
 using Galmeria.Core.Container.ProjectScope;
-using Galmeria.ParametricModeling.AdaptedFaster;
 using Galmeria.ParametricModeling.FasterHeapSizeTracking;
 using Galmeria.Utils;
 using FASTER.core;
@@ -59,24 +58,19 @@ internal sealed class ConcurrentParametricGraphicRecordsCache : BaseDisposableAs
             preallocateFile: false,
             deleteOnClose: false,
             capacity: -1,
-            recoverDevice: false,
-            syncWrites: false,
-            enableLongPath: true);
+            recoverDevice: false);
 
         _objectLogDevice = Devices.CreateLogDevice(
             logPath: Path.Combine(path, "ParametricGraphicCache.object.log"),
             preallocateFile: false,
             deleteOnClose: false,
             capacity: -1,
-            recoverDevice: false,
-            syncWrites: false,
-            enableLongPath: true);
+            recoverDevice: false);
 
         _checkpointManager = new DeviceLogCommitCheckpointManager(
             new LocalStorageNamedDeviceFactory(
                 preallocateFile: false,
-                deleteOnClose: false,
-                recoverDevice: true),
+                deleteOnClose: false),
             path,
             false,
             null);
@@ -124,7 +118,7 @@ internal sealed class ConcurrentParametricGraphicRecordsCache : BaseDisposableAs
 
         if (result.IsPending)
         {
-            session.CompletePendingWithOutputs(out var outputs);
+            session.CompletePendingWithOutputs(out var outputs, wait: true);
             using var _ = outputs;
 
             while (outputs.Next())

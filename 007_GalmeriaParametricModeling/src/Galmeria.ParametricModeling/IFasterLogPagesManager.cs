@@ -1,0 +1,8 @@
+namespace Galmeria.ParametricModeling.FasterHeapSizeTracking;
+
+internal interface IFasterLogPagesManager
+{
+	bool TryAddNewPageForUse();
+
+	bool TryEvictOldestUsedPage();
+}
