@@ -3,7 +3,7 @@ namespace Prisarix.Common.InternationalSystemOfUnits;
 /// <summary>
 /// Длина в метрах; создаётся через <see cref="Access.ValueObjectsAccess.Meter"/>.
 /// </summary>
-public readonly record struct Meter : IComparable<Meter>
+public readonly record struct Meter
 {
     private readonly double _value;
 
@@ -13,8 +13,6 @@ public readonly record struct Meter : IComparable<Meter>
     }
 
     public double ValueInMeter() => _value;
-
-    public int CompareTo(Meter other) => _value.CompareTo(other._value);
 
     public static Meter Min(Meter left, Meter right) => left._value <= right._value ? left : right;
 

@@ -115,39 +115,35 @@ namespace Galmeria.CadInterop.Objects.Primitives
     }
 
     /// <summary>
-    /// The editor's selection: the pre-selection, and the items that the user picks when prompted.
+    /// The editor's selection; the stand-in has no user, so nothing is pre-selected and no prompt is answered.
     /// </summary>
     public sealed class SelectionSetManagerCookie
     {
-        public SelectionSet PreSelection { get; set; } = new([]);
+        public void GetSelectionSet(out SelectionSet selectionSet) => selectionSet = new SelectionSet([]);
 
-        public Queue<SelectionItem> Picks { get; } = new();
-
-        public void GetSelectionSet(out SelectionSet selectionSet) => selectionSet = PreSelection;
-
-        public bool SelectOneAnyLevelEntity(string prompt, out SelectionItem selectionItem) =>
-            Picks.TryDequeue(out selectionItem!);
+        public bool SelectOneAnyLevelEntity(string prompt, out SelectionItem selectionItem)
+        {
+            selectionItem = null!;
+            return false;
+        }
 
         public bool SelectOneTopLevelEntity(string prompt, out ObjectId objectId)
         {
-            var picked = Picks.TryDequeue(out var item);
-            objectId = item?.Id ?? default;
-            return picked;
+            objectId = default;
+            return false;
         }
 
         public bool SelectManyAnyLevelEntities(string prompt, bool allowDuplicates, out SelectionSet selectionSet)
         {
-            selectionSet = new SelectionSet(Picks.ToList());
-            Picks.Clear();
-            return selectionSet.Items.Count > 0;
+            selectionSet = new SelectionSet([]);
+            return false;
         }
 
         public bool SelectManyTopLevelEntities(string prompt, bool allowDuplicates,
             out SelectedObjectIdsCollection objectIds)
         {
-            var picked = SelectManyAnyLevelEntities(prompt, allowDuplicates, out var selectionSet);
-            objectIds = selectionSet.Ids;
-            return picked;
+            objectIds = new SelectedObjectIdsCollection([]);
+            return false;
         }
     }
 
