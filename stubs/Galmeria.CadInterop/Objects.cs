@@ -115,35 +115,40 @@ namespace Galmeria.CadInterop.Objects.Primitives
     }
 
     /// <summary>
-    /// The editor's selection; the stand-in has no user, so nothing is pre-selected and no prompt is answered.
+    /// Stands in for the CAD editor's selection. The caller plays the CAD user: it sets the pre-selection and
+    /// queues the items that the user picks when prompted; an empty queue is a cancelled prompt.
     /// </summary>
     public sealed class SelectionSetManagerCookie
     {
-        public void GetSelectionSet(out SelectionSet selectionSet) => selectionSet = new SelectionSet([]);
+        public SelectionSet PreSelection { get; set; } = new([]);
 
-        public bool SelectOneAnyLevelEntity(string prompt, out SelectionItem selectionItem)
-        {
-            selectionItem = null!;
-            return false;
-        }
+        public Queue<SelectionItem> Picks { get; } = new();
+
+        public void GetSelectionSet(out SelectionSet selectionSet) => selectionSet = PreSelection;
+
+        public bool SelectOneAnyLevelEntity(string prompt, out SelectionItem selectionItem) =>
+            Picks.TryDequeue(out selectionItem!);
 
         public bool SelectOneTopLevelEntity(string prompt, out ObjectId objectId)
         {
-            objectId = default;
-            return false;
+            var picked = Picks.TryDequeue(out var item);
+            objectId = item?.Id ?? default;
+            return picked;
         }
 
         public bool SelectManyAnyLevelEntities(string prompt, bool allowDuplicates, out SelectionSet selectionSet)
         {
-            selectionSet = new SelectionSet([]);
-            return false;
+            selectionSet = new SelectionSet(Picks.ToList());
+            Picks.Clear();
+            return selectionSet.Items.Count > 0;
         }
 
         public bool SelectManyTopLevelEntities(string prompt, bool allowDuplicates,
             out SelectedObjectIdsCollection objectIds)
         {
-            objectIds = new SelectedObjectIdsCollection([]);
-            return false;
+            var picked = SelectManyAnyLevelEntities(prompt, allowDuplicates, out var selectionSet);
+            objectIds = selectionSet.Ids;
+            return picked;
         }
     }
 
