@@ -52,6 +52,30 @@ public sealed class FasterHeapSizeTrackingTests
     }
 
     [Fact]
+    public void NothingIsLeftToEvictOnceTheRecordsAreFlushedAndEvictedToTheDevice()
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        using var settings = new FasterKVSettings<ParametricGraphicKey, ParametricGraphicValue>(folder, deleteDirOnDispose: true)
+        {
+            MemorySize = 1 << 15,
+            PageSize = 512,
+            EqualityComparer = new ParametricGraphicKeyEqualityComparer(),
+            KeySerializer = () => new ParametricGraphicKeyObjectSerializer(),
+            ValueSerializer = () => new ParametricGraphicValueObjectSerializer()
+        };
+        using var store = new FasterKV<ParametricGraphicKey, ParametricGraphicValue>(settings);
+        var pages = new FasterLogPagesManager<ParametricGraphicKey, ParametricGraphicValue>(
+            new FasterLogExtendedOperations<ParametricGraphicKey, ParametricGraphicValue>(store.Log));
+        using (var session = store.For(new SimpleFunctions<ParametricGraphicKey, ParametricGraphicValue>())
+            .NewSession<SimpleFunctions<ParametricGraphicKey, ParametricGraphicValue>>())
+            session.Upsert(Key(1), Value("inlet", 1));
+
+        store.Log.FlushAndEvict(wait: true);
+
+        Assert.False(pages.TryEvictOldestUsedPage());
+    }
+
+    [Fact]
     public void KeysAreEqualByBytesAndVariablesWhateverTheirOrder()
     {
         var comparer = new ParametricGraphicKeyEqualityComparer();

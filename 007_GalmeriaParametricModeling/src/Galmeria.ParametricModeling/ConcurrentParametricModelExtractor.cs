@@ -129,17 +129,21 @@ internal sealed partial class ConcurrentParametricModelExtractor : IConcurrentPa
                 return parametricGraphicValue;
             }
 
-            parametricGraphicValue = NewParametricGraphicRecord(cancellationToken, byteArray, variablesValues);
-            _parametricGraphicRecordsCache.Add(parametricGraphicKey, parametricGraphicValue);
+            parametricGraphicValue = NewParametricGraphicRecord(cancellationToken, byteArray, variablesValues, out bool isExtracted);
+            if (isExtracted)
+            {
+                _parametricGraphicRecordsCache.Add(parametricGraphicKey, parametricGraphicValue);
+            }
             return parametricGraphicValue;
         }
     }
 
     private ParametricGraphicValue NewParametricGraphicRecord(CancellationToken cancellationToken, byte[] byteArray,
-        IReadOnlyDictionary<string, string> variables)
+        IReadOnlyDictionary<string, string> variables, out bool isExtracted)
     {
         IReadOnlyDictionary<string, ConnectionPointInfo> connectionPoints = ImmutableDictionary<string, ConnectionPointInfo>.Empty;
         double surfaceAreaInDrawingUnits = 0;
+        bool extracted = false;
         _cadContextExecutor.Execute(env =>
         {
             if (cancellationToken.IsCancellationRequested)
@@ -164,8 +168,10 @@ internal sealed partial class ConcurrentParametricModelExtractor : IConcurrentPa
 
             IReadOnlyList<Guid> planarSketchIds = parametricGraphicBlockTableRecord.PlanarSketches;
             connectionPoints = ExtractConnectionPoints(cancellationToken, env.Mc3DPartsManipulator, planarSketchIds);
+            extracted = !cancellationToken.IsCancellationRequested;
         }, cancellationToken);
 
+        isExtracted = extracted;
         return new ParametricGraphicValue(connectionPoints,
             Area.TryCreate(
                 ValueObjectsAccess.SquareMeter

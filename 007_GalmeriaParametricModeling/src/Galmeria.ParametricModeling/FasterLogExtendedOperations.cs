@@ -33,7 +33,7 @@ where TValue : ISizeTrackable
 
 	public uint PageCountWaitingEviction => ClampToNonNegativeRange(_logAccessor.AllocatedPageCount - ConfiguredNotEmptyPageCount);
 
-	public bool HasRecordsInMemory => _logAccessor.BeginAddress != _logAccessor.TailAddress;
+	public bool HasRecordsInMemory => _logAccessor.HeadAddress != _logAccessor.TailAddress;
 
 	private static uint ClampToNonNegativeRange(int value) => (uint)Math.Max(0, value);
 
