@@ -26,11 +26,11 @@ internal sealed class ConcurrentRenameBranchCommandHandler : IConcurrentReposito
     {
         ThrowIf.Argument.IsNull(input);
 
-        _repository
+        var result = _repository
             .TryExecuteVCSWriteTransaction(x => x.RenameBranch(input.Id, input.NewName),
                 TransactionDescription.RenameBranch);
         
         output = default;
-        return true;
+        return result;
     }
 }
