@@ -168,7 +168,7 @@ internal sealed class ConcurrentProgramRepositoriesImportHelper : IConcurrentPro
 		{
 			if (!Path.GetFullPath(file).Equals(projectFounderPath, StringComparison.OrdinalIgnoreCase))
 			{
-				dictionary.Add(Path.GetFileNameWithoutExtension(file), file);
+				dictionary.TryAdd(Path.GetFileNameWithoutExtension(file), file);
 			}
 		}
 

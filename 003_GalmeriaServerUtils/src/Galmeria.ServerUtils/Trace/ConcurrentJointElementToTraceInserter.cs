@@ -265,11 +265,11 @@ internal sealed partial class ConcurrentJointElementToTraceInserter
                     // а если тройник вставлен только для вставки, то внутренний
                     if (usedJointElements?.Contains(axialJointElement.JointElement.ProductId) == true)
                     {
-                        victimJointElement = victimJoinAxialJointElement;
+                        victimJointElement = transformedAxialJointElement;
                     }
                     else
                     {
-                        victimJointElement = victimJoinAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
+                        victimJointElement = transformedAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
                     }
                     shiftedAxialJointElement = victimJointElement;
                 }
@@ -279,7 +279,7 @@ internal sealed partial class ConcurrentJointElementToTraceInserter
                     // in this case we shift such elbow as so it
                     // go by the replaced trace axis
                     Angle currentAngle = transformedAxialJointElement.JointElement.From.Matrix.YAxis().AngleTo(insertedTraceConnectionPoint.Matrix.YAxis());
-                    AxialJointElement victimAxialJointElement = victimJoinAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
+                    AxialJointElement victimAxialJointElement = transformedAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
                     AxialJointElement shiftedInVictimTraceDirectionAxialJointElement = victimAxialJointElement.ShiftInXAxisDirection(Angle.PiOn2 - currentAngle);
                     shiftedAxialJointElement = shiftedInVictimTraceDirectionAxialJointElement;
                 }

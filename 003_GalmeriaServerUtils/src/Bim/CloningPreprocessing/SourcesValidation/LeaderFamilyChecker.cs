@@ -77,6 +77,6 @@ internal sealed class LeaderFamilyChecker : IFamilyCloningValidator
         }
 
         errorDescription = null;
-        return false;
+        return true;
     }
 }
