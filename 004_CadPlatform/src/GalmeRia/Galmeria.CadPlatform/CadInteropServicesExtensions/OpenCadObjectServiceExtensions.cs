@@ -181,7 +181,7 @@ namespace Galmeria.CadPlatform.CadInteropServicesExtensions
         {
             ThrowIf.Argument.IsNull(blockTable, nameof(blockTable));
 
-            var objectId = blockTable.SpaceRecordId();
+            var objectId = blockTable.GetAt("*Model_Space", false);
             bool isOpened = openService.TryOpen<IDbBlockTableRecord>(objectId, openMode, out var cadDbObject);
 
             ThrowIf.Postcondition.Failed(isOpened, "recordIsOpened");

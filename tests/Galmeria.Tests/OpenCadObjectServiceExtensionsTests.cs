@@ -5,7 +5,7 @@ using Galmeria.CadPlatform.CadInteropServicesExtensions;
 
 namespace Galmeria.Tests;
 
-public sealed class CadDbObjectIteratorTests
+public sealed class OpenCadObjectServiceExtensionsTests
 {
     [Fact]
     public void ForeachOpensEachEntityOfTheRecordAndThrowsOnOneThatCannotBeOpened()
@@ -27,6 +27,37 @@ public sealed class CadDbObjectIteratorTests
             {
             }
         });
+    }
+
+    [Fact]
+    public void ModelSpaceIsOpenedWhileAPaperSpaceLayoutIsTheCurrentSpace()
+    {
+        var openService = new OpenCadObjectService();
+        var modelSpace = new BlockTableRecord([]);
+        var records = new Dictionary<string, ObjectId>
+        {
+            ["*Model_Space"] = openService.Add(modelSpace),
+            ["*Paper_Space"] = openService.Add(new BlockTableRecord([]))
+        };
+
+        using var opened = openService.OpenModelSpaceOrThrow(new BlockTable(records, "*Paper_Space"), OpenMode.ForRead);
+
+        Assert.Same(modelSpace, opened.Object);
+    }
+
+    private sealed class BlockTable(IReadOnlyDictionary<string, ObjectId> records, string currentSpace) : IDbBlockTable
+    {
+        public ObjectId SpaceRecordId() => records[currentSpace];
+
+        public ObjectId[] GetTableRecords(bool skipErased) => records.Values.ToArray();
+
+        public bool Has(string name) => records.ContainsKey(name);
+
+        public ObjectId GetAt(string name, bool openErased) => records[name];
+
+        public void Close()
+        {
+        }
     }
 
     private sealed class Entity : ICadDbEntity
