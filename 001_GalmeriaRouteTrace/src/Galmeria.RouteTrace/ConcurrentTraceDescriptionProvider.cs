@@ -62,11 +62,11 @@ namespace Galmeria.RouteTrace
             Guard.ThrowIf.Argument.IsNull(productInstance);
             Guard.ThrowIf.Argument.IsNull(readAccess);
 
-            return TraceProductDescriptionsInternal(productInstance, readAccess, supportCancellation: false);
+            return GetTraceInstanceDescriptionsInternal(productInstance, readAccess, supportCancellation: false);
         }
 
 
-        private List<TraceInstanceDescription> TraceProductDescriptionsInternal(IReadOnlyProductInstance productInstance,
+        private List<TraceInstanceDescription> GetTraceInstanceDescriptionsInternal(IReadOnlyProductInstance productInstance,
             IRepositoryReadAccess readAccess, bool supportCancellation)
         {
             var traceInstances = new List<TraceInstanceDescription>();

@@ -11,12 +11,12 @@ using ModelsRepository.Connection;
 using ModelsRepository.DataProvider;
 using ModelsRepository.Products;
 using ModelsRepository.SpaceModel;
-using Nanosoft.Collections;
-using Nanosoft.Collections.WriteProtected.Constant.Dictionary;
-using Nanosoft.Collections.WriteProtected.ReadOnly.List;
-using Nanosoft.Common.Guard;
-using Nanosoft.Common.ValueObjects.Common;
-using Nanosoft.Extensions;
+using Prisarix.Collections;
+using Prisarix.Collections.WriteProtected.Constant.Dictionary;
+using Prisarix.Collections.WriteProtected.ReadOnly.List;
+using Prisarix.Common.Guard;
+using Prisarix.Common.ValueObjects.Common;
+using Prisarix.Extensions;
 
 [InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]
 internal sealed partial class ConcurrentJointElementProductProvider : IConcurrentJointElementProductProvider
@@ -46,7 +46,6 @@ internal sealed partial class ConcurrentJointElementProductProvider : IConcurren
 
         var jointElements = GetJointElements(readAccess).Values;
         var result = new List<AxialJointElement>();
-        IEnumerable<AxialJointElement> customAxialJointElements;
         foreach (var jointElementCollection in jointElements)
         {
             foreach (var jointElement in jointElementCollection)
@@ -63,7 +62,7 @@ internal sealed partial class ConcurrentJointElementProductProvider : IConcurren
                 }
 
                 if (AxialJointElementHelper.TryCreateJointElementAxialVariationsForTrace(jointElement, traceDescription,
-                        connectionForJointElement, traceAxisKind, out customAxialJointElements))
+                        connectionForJointElement, traceAxisKind, out var customAxialJointElements))
                 {
                     result.AddRange(customAxialJointElements);
                 }
@@ -161,8 +160,7 @@ internal sealed partial class ConcurrentJointElementProductProvider : IConcurren
             return false;
         }
 
-        var connectionsCount = connections.Count;
-        switch (connectionsCount)
+        switch (connections.Count)
         {
             case ConnectionsCountForSimpleJointElement:
             {
@@ -266,7 +264,7 @@ internal sealed partial class ConcurrentJointElementProductProvider : IConcurren
             }
 
             if (begin.Matrix.Translation.Equals(end.Matrix.Translation,
-                    Nanosoft.Common.InternationalSystemOfUnits.Meter.Epsilon))
+                    Prisarix.Common.InternationalSystemOfUnits.Meter.Epsilon))
             {
                 result.Clear();
                 break;
