@@ -1,8 +1,8 @@
 using Galmeria.ModelsRepository.DataProvider;
 using Galmeria.ModelsRepository.ObjectsProperties;
 using Galmeria.ModelsRepository.Products;
-using Nanosoft.Common.BIM.ValueObjects;
-using Nanosoft.Common.InternationalSystemOfUnits;
+using Prisarix.Common.BIM.ValueObjects;
+using Prisarix.Common.InternationalSystemOfUnits;
 
 namespace Galmeria.Repeater
 {

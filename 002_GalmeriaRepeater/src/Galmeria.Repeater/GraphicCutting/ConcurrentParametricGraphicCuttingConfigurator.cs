@@ -5,9 +5,9 @@ using Galmeria.ModelsRepository.ObjectsProperties;
 using Galmeria.ModelsRepository.PredefinedFamilies;
 using Galmeria.ModelsRepository.Products;
 using Galmeria.ModelsRepository.Services;
-using Nanosoft.Collections.WriteProtected.Constant.List;
-using Nanosoft.Common.BIM.ValueObjects;
-using Nanosoft.Common.Guard;
+using Prisarix.Collections.WriteProtected.Constant.List;
+using Prisarix.Common.BIM.ValueObjects;
+using Prisarix.Common.Guard;
 using System.Diagnostics.CodeAnalysis;
 using Galmeria.ModelsRepository.DataProvider;
 using Galmeria.ModelsRepository.Connection;
@@ -32,10 +32,10 @@ namespace Galmeria.Repeater.GraphicCutting
             ThrowIf.Argument.IsNull(familyFacadeFieldIdProvider, nameof(familyFacadeFieldIdProvider));
 
             _linearVolumeLengthFieldId = familyFacadeFieldIdProvider
-                .FromPredefinedFacade<ILinearVolume, Nanosoft.Common.ValueObjects.Common.Length>(l => l.Length);
+                .FromPredefinedFacade<ILinearVolume, Prisarix.Common.ValueObjects.Common.Length>(l => l.Length);
 
             _linearVolumeTargetLengthFieldId = familyFacadeFieldIdProvider
-                .FromPredefinedFacade<ILinearVolume, Nanosoft.Common.ValueObjects.Common.Distance>(
+                .FromPredefinedFacade<ILinearVolume, Prisarix.Common.ValueObjects.Common.Distance>(
                     l => l.TargetLength);
 
             _linearVolumeIsLastElementFieldId = familyFacadeFieldIdProvider

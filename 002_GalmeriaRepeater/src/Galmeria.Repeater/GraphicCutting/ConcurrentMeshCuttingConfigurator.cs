@@ -1,5 +1,5 @@
-using Nanosoft.Common.InternationalSystemOfUnits;
-using Nanosoft.Common.ValueObjects.Common;
+using Prisarix.Common.InternationalSystemOfUnits;
+using Prisarix.Common.ValueObjects.Common;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;
 using Galmeria.ModelsRepository.BasicData;

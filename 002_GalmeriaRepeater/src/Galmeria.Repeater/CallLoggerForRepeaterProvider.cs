@@ -1,6 +1,6 @@
 using System.Text;
 using System.Diagnostics;
-using Nanosoft.Common.Logging;
+using Prisarix.Common.Logging;
 using Galmeria.Interceptors;
 using Galmeria.ModelsRepository.Connection;
 using Galmeria.ModelsRepository.Products;

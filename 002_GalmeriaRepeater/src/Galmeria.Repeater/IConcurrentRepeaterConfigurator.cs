@@ -1,6 +1,6 @@
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.Products;
-using Nanosoft.Common.ValueObjects.Common;
+using Prisarix.Common.ValueObjects.Common;
 
 namespace Galmeria.Repeater
 {

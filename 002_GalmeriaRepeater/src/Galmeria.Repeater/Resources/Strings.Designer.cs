@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Resources;
-using Nanosoft.Common.StringFormatUtils;
+using Prisarix.Common.StringFormatUtils;
 
 namespace Galmeria.Repeater.Resources;
 
