@@ -2,7 +2,7 @@ using System.Text;
 using Galmeria.ModelsRepository.DataProvider;
 using Prisarix.Common.Logging;
 using Galmeria.Interceptors;
-using Galmeria.Container;
+using Galmeria.Core.Container;
 using System.Diagnostics;
 using Prisarix.Common.Guard;
 using System;

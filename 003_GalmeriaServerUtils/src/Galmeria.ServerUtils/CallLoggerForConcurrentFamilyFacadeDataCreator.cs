@@ -2,7 +2,7 @@
 
 using System.Text;
 
-using Nanosoft.Common.Logging;
+using Prisarix.Common.Logging;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.Families;

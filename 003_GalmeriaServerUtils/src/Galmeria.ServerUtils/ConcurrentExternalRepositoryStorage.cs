@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using Galmeria.Container;
+using Galmeria.Core.Container;
 using Galmeria.ModelsRepository;
 using Galmeria.ModelsRepository.DataProvider;
 using Galmeria.ModelsRepository.Implementation;

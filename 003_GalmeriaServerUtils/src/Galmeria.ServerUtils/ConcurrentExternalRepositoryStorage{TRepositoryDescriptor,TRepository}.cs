@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using Galmeria.DataStream;
 using Galmeria.ModelsRepository.DataProvider;
 using Galmeria.ModelsRepository.Implementation;
-using Galmeria.Container;
+using Galmeria.Core.Container;
 using Galmeria.ServerUtils.Resources;
 
 namespace Galmeria.ServerUtils;

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using Galmeria.Container;
+using Galmeria.Core.Container;
 using Galmeria.ModelsRepository;
 using Galmeria.ModelsRepository.DataProvider;
 

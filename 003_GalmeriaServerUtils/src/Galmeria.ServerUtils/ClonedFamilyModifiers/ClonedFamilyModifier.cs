@@ -7,7 +7,7 @@ namespace Galmeria.ServerUtils.ClonedFamilyModifiers
 {
     internal abstract class ClonedFamilyModifier<TFamily> : IClonedFamilyModifier where TFamily : class, IPredefinedFamilyFacade
     {
-        protected abstract void ModifyClonedFamily(PredefinedFamily<TFamily> clonedFacadeSetter, IProduct destinationProduct);
+        protected abstract void ModifyClonedFamily(PredefinedFamily<TFamily> clonedFamily, IProduct destinationProduct);
 
         public Type BaseSupportingFamilyType => typeof(TFamily);
 

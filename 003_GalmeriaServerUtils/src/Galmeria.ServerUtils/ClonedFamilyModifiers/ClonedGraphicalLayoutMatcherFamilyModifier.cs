@@ -10,11 +10,11 @@ namespace Galmeria.ServerUtils.ClonedFamilyModifiers
     [InstancePerRequest(typeof(IApplicationLifetimeTag))]
     internal sealed class ClonedGraphicalLayoutMatcherFamilyModifier : ClonedFamilyModifier<IDwgViewTemplateGraphicalLayoutMatcher>
 	{
-        protected override void ModifyClonedFamily(PredefinedFamily<IDwgViewTemplateGraphicalLayoutMatcher> clonedFacade, IProduct destinationProduct)
+        protected override void ModifyClonedFamily(PredefinedFamily<IDwgViewTemplateGraphicalLayoutMatcher> clonedFamily, IProduct destinationProduct)
         {
             Guard.ThrowIf.Argument.IsNull(destinationProduct);
 
-            clonedFacade.EditableFacade().SetProperty(f => f.SerialNumberInViewTemplate, GetNextSerialNumber(destinationProduct));
+            clonedFamily.EditableFacade().SetProperty(f => f.SerialNumberInViewTemplate, GetNextSerialNumber(destinationProduct));
         }
 
         private int GetNextSerialNumber(IProduct destinationProduct)

@@ -97,7 +97,6 @@ internal sealed partial class ConcurrentCloneSourcesPreprocessor : IConcurrentCl
                     cloneSources.Enqueue(additionalCloneSource.Source);
                 }
 
-                //noinspection DataFlowIssue
                 if (additionalCloneSource.CloneDependency is null)
                 {
                     context.MarkAsIndependent();

@@ -86,13 +86,11 @@ internal sealed class ViewFamilyCloningContext
                 .Where(i => i.FamilyId == targetFamilyId)
                 .ToConstantList();
 
-        var result = new InstanceValuesToClone(
+        return new InstanceValuesToClone(
             DestinationView.AsReadOnly(),
             DestinationView,
             instanceValues,
             openedFieldsIds
         );
-
-        return result;
     }
 }

@@ -5,7 +5,7 @@ using Galmeria.ModelsRepository.PredefinedFamilies;
 using Galmeria.ServerUtils.Moving.DependencyProviders;
 using Galmeria.ModelsRepository.Cloning;
 using Galmeria.Core.Container.Attributes;
-using Galmeria.Container.LifetimeScopes;
+using Galmeria.Core.Container.LifetimeScopes;
 using System.Linq.Expressions;
 using Prisarix.Common.ValueObjects.Common;
 using Prisarix.Common.Guard;

@@ -6,7 +6,7 @@ using Galmeria.ModelsRepository.PredefinedFamilies;
 using Galmeria.ServerUtils.Moving.DependencyProviders;
 using Galmeria.Core.Container.Attributes;
 using Prisarix.Common.Guard;
-using Galmeria.Container.LifetimeScopes;
+using Galmeria.Core.Container.LifetimeScopes;
 using System;
 using System.Linq.Expressions;
 using Prisarix.Common.ValueObjects.Common;

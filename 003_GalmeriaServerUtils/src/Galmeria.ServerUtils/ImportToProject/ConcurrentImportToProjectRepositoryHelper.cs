@@ -1,5 +1,5 @@
 using Galmeria.Cloning.Data;
-using Galmeria.Container;
+using Galmeria.Core.Container;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;
 using Galmeria.ModelsRepository;

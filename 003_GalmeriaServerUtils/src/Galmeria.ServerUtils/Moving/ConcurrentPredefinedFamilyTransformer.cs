@@ -34,10 +34,10 @@ internal sealed class ConcurrentPredefinedFamilyTransformer : IConcurrentPredefi
         Guard.ThrowIf.Argument.IsNull(additionalParameters);
         Guard.ThrowIf.Argument.IsNull(transformationMatrix);
         Guard.ThrowIf.Argument.IsNull(family);
-        var getter = _transformationSetters.GetFirstSupportingOrNull(family.AsReadOnly());
-        if (getter is not null)
+        var setter = _transformationSetters.GetFirstSupportingOrNull(family.AsReadOnly());
+        if (setter is not null)
         {
-            getter.TransformBy(family, additionalParameters, readAccess, transformationMatrix);
+            setter.TransformBy(family, additionalParameters, readAccess, transformationMatrix);
         }
     }
 }

@@ -9,7 +9,6 @@ using Prisarix.Common.ValueObjects.Common;
 using Prisarix.Collections.WriteProtected.Constant.List;
 using Prisarix.Common.Guard;
 
-// ReSharper disable once CheckNamespace
 namespace Galmeria.ServerUtils.Moving
 {
   [InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]

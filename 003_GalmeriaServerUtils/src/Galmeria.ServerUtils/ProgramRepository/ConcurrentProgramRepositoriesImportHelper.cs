@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using Galmeria.Application;
 using Galmeria.Cloning.Data;
-using Galmeria.Container.Abstractions;
+using Galmeria.Core.Container.Abstractions;
 using Galmeria.Core.Container.ProjectScope;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;
@@ -25,7 +25,7 @@ namespace Galmeria.ServerUtils.ProgramRepository;
 internal sealed class ConcurrentProgramRepositoriesImportHelper : IConcurrentProgramRepositoriesImportHelper
 {
 	private readonly IConcurrentImportToProjectRepositoryHelper _importHelper;
-	private const string RepositoryExtension = "*.repository";
+	private const string RepositorySearchPattern = "*.repository";
 
 	private readonly IReadOnlyDictionary<FamilyFacadeId, string> _familyToRepositoryPaths = new Dictionary<FamilyFacadeId, string>();
 	private readonly IReadOnlyDictionary<ModelId, string>        _productToRepositoryPaths = new Dictionary<ModelId, string>();
@@ -160,13 +160,13 @@ internal sealed class ConcurrentProgramRepositoriesImportHelper : IConcurrentPro
 			return false;
 		}
 
-		var files = Directory.GetFiles(repositoryFolderPath, RepositoryExtension, SearchOption.AllDirectories);
+		var files = Directory.GetFiles(repositoryFolderPath, RepositorySearchPattern, SearchOption.AllDirectories);
 
-		string projectFounderPath = Path.GetFullPath(projectLocation.FullPath);
+		string projectFullPath = Path.GetFullPath(projectLocation.FullPath);
 		var dictionary = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		foreach (var file in files)
 		{
-			if (!Path.GetFullPath(file).Equals(projectFounderPath, StringComparison.OrdinalIgnoreCase))
+			if (!Path.GetFullPath(file).Equals(projectFullPath, StringComparison.OrdinalIgnoreCase))
 			{
 				dictionary.TryAdd(Path.GetFileNameWithoutExtension(file), file);
 			}
@@ -186,7 +186,7 @@ internal sealed class ConcurrentProgramRepositoriesImportHelper : IConcurrentPro
 	private static Func<ICloningRepositoryReadAccess, IReadOnlyList<IReadOnlyRepositoryRootObject>> GenerateImportFamilySelector(FamilyFacadeId facadeId)
 		=> connection => connection.GetRootObjects<IReadOnlyCustomFamilyDescription>()
 		                  .FirstOrDefault(d => d.FacadeId.Equals(facadeId))
-		                  is { } program
-			                  ? new[] { program }
+		                  is { } familyDescription
+			                  ? new[] { familyDescription }
 			                  : Array.Empty<IReadOnlyRepositoryRootObject>();
 }

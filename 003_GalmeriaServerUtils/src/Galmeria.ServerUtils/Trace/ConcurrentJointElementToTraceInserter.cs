@@ -18,9 +18,9 @@ using Galmeria.ServerUtils.Trace.Merge;
 using Galmeria.Geometry;
 using Galmeria.Geometry.Axes;
 
-using Nanosoft.Common.Logging;
-using Nanosoft.Common.ValueObjects.Common;
-using Nanosoft.Common.InternationalSystemOfUnits;
+using Prisarix.Common.Logging;
+using Prisarix.Common.ValueObjects.Common;
+using Prisarix.Common.InternationalSystemOfUnits;
 
 namespace Galmeria.ServerUtils.Trace;
 
@@ -260,18 +260,16 @@ internal sealed partial class ConcurrentJointElementToTraceInserter
                 {
                     // The best radius for insertion is 90 deg. radius
                     // in this case we shift such radius
-                    AxialJointElement victimJointElement;
                     // Если тройник вставлен для подключения, то внешний радиус крепим с осью трассы для лучшего отображения
                     // а если тройник вставлен только для вставки, то внутренний
                     if (usedJointElements?.Contains(axialJointElement.JointElement.ProductId) == true)
                     {
-                        victimJointElement = transformedAxialJointElement;
+                        shiftedAxialJointElement = transformedAxialJointElement;
                     }
                     else
                     {
-                        victimJointElement = transformedAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
+                        shiftedAxialJointElement = transformedAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
                     }
-                    shiftedAxialJointElement = victimJointElement;
                 }
                 else
                 {
@@ -280,8 +278,7 @@ internal sealed partial class ConcurrentJointElementToTraceInserter
                     // go by the replaced trace axis
                     Angle currentAngle = transformedAxialJointElement.JointElement.From.Matrix.YAxis().AngleTo(insertedTraceConnectionPoint.Matrix.YAxis());
                     AxialJointElement victimAxialJointElement = transformedAxialJointElement.ShiftInBackSideDirection(victimConnectionPoint.ConnectionPoint.Direction);
-                    AxialJointElement shiftedInVictimTraceDirectionAxialJointElement = victimAxialJointElement.ShiftInXAxisDirection(Angle.PiOn2 - currentAngle);
-                    shiftedAxialJointElement = shiftedInVictimTraceDirectionAxialJointElement;
+                    shiftedAxialJointElement = victimAxialJointElement.ShiftInXAxisDirection(Angle.PiOn2 - currentAngle);
                 }
 
                 if (usedJointElements?.Contains(axialJointElement.JointElement.ProductId) == true)

@@ -5,9 +5,9 @@ using System.Runtime.CompilerServices;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;
 
-using Nanosoft.Common.Extensions;
-using Nanosoft.Common.StructLinq;
-using Nanosoft.Common.ValueObjects.Common;
+using Prisarix.Common.Extensions;
+using Prisarix.Common.StructLinq;
+using Prisarix.Common.ValueObjects.Common;
 
 using Galmeria.Geometry;
 using Galmeria.ModelsRepository;
@@ -16,7 +16,7 @@ using Galmeria.ModelsRepository.Families;
 using Galmeria.ModelsRepository.Models;
 using Galmeria.ModelsRepository.Predefined;
 using Galmeria.ModelsRepository.PredefinedFamilies;
-using Nanosoft.Common.Extensions.ValueTypes;
+using Prisarix.Common.Extensions.ValueTypes;
 
 namespace Galmeria.ServerUtils.Trace;
 
@@ -86,7 +86,6 @@ internal sealed class ConcurrentLinearVolumeParametersCalculator
     public TransformationMatrix GetVolumeTransformation(TransformationMatrix pointTransformationMatrix)
     {
         Guard.ThrowIf.Argument.IsNull(pointTransformationMatrix);
-        var diffZ = Vector3.YAxis;
-        return pointTransformationMatrix * TransformationMatrix.Identity.RotateCoordinateSystem(diffZ, Angle.Pi);
+        return pointTransformationMatrix * TransformationMatrix.Identity.RotateCoordinateSystem(Vector3.YAxis, Angle.Pi);
     }
 }

@@ -54,13 +54,13 @@ internal sealed class
 
         var productInstance = (IReadOnlyProductInstance)cloneSource.RepositoryObject;
 
-        var add = AdditionalCloneData.Empty();
+        var additionalCloneData = AdditionalCloneData.Empty();
 
         foreach (IConcurrentAdditionalCloneDataForProductInstanceProvider provider in _providers)
         {
-            add = add.Concat(provider.Provide(productInstance, viewsCloningContext, connection));
+            additionalCloneData = additionalCloneData.Concat(provider.Provide(productInstance, viewsCloningContext, connection));
         }
 
-        return add;
+        return additionalCloneData;
     }
 }

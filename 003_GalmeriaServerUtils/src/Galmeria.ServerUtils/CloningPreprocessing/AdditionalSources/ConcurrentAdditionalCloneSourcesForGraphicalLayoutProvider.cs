@@ -116,13 +116,13 @@ internal sealed class ConcurrentAdditionalCloneSourcesForGraphicalLayoutProvider
             additionalFamilies, firstDependentFamilyIndex, dependentFamiliesIds
         );
         
-        foreach (var f in dependentFamilies)
+        foreach (var dependentFamily in dependentFamilies)
         {
-            var parentId = dependentIdGetter.Invoke(f.Facade());
+            var parentId = dependentIdGetter.Invoke(dependentFamily.Facade());
 
             if (dependentFamiliesIds.Contains(parentId))
             {
-                AdditionalCloneSource asAdditionalSource = ToAdditionalCloneSource(f, cloneDependency);
+                AdditionalCloneSource asAdditionalSource = ToAdditionalCloneSource(dependentFamily, cloneDependency);
                 additionalFamilies.Add(asAdditionalSource);
             }
         }
@@ -152,8 +152,8 @@ internal sealed class ConcurrentAdditionalCloneSourcesForGraphicalLayoutProvider
 
         for (int i = startFrom; i < additionalSources.Count; i++)
         {
-            var rpo = additionalSources[i].Source.RepositoryObject;
-            ids.Add(rpo.Id);
+            var repositoryObject = additionalSources[i].Source.RepositoryObject;
+            ids.Add(repositoryObject.Id);
         }
     }
 

@@ -30,8 +30,8 @@ internal sealed class
         foreach (var blackListElement in
                  sourceView.GetPredefinedFamilies<IProductInstanceExcludeFromApplyingFamilyByViewTemplate>())
         {
-            var father = blackListElement.Facade();
-            if (father.ProductInstanceId.GetTopInstanceId() != productInstance.Id)
+            var blackListElementFacade = blackListElement.Facade();
+            if (blackListElementFacade.ProductInstanceId.GetTopInstanceId() != productInstance.Id)
                 continue;
 
             yield return new AdditionalCloneSource(

@@ -29,8 +29,8 @@ internal sealed class
 
         foreach (var graphicSymbol in sourceView.GetPredefinedFamilies<IGraphicSymbol>())
         {
-            var father = graphicSymbol.Facade();
-            if (father.HiddenObjectId.GetTopInstanceId() != productInstance.Id)
+            var graphicSymbolFacade = graphicSymbol.Facade();
+            if (graphicSymbolFacade.HiddenObjectId.GetTopInstanceId() != productInstance.Id)
                 continue;
 
             yield return new AdditionalCloneSource(

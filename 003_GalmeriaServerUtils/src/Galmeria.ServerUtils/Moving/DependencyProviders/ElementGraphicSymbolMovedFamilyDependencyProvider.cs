@@ -39,10 +39,7 @@ namespace Galmeria.ServerUtils.Moving.DependencyProviders
                 !connection.TryGetProductInstance(facade.HiddenObjectId, out var productInstance))
                 return base.GetMovedObjectAdditionalParameters(connection, facade, boundProductInstanceId);
 
-            var transformationProvider = _concurrentGraphicSymbolTransformationProvider;
-            var product = productInstance!;
-
-            if (transformationProvider.TryGetConnectionPointsCenterTransformation(ConnectionPointsProvider.GetConnectionPointsOfProductInstance(product,
+            if (_concurrentGraphicSymbolTransformationProvider.TryGetConnectionPointsCenterTransformation(ConnectionPointsProvider.GetConnectionPointsOfProductInstance(productInstance!,
                     _instanceTransformationProvider.GetProductInstanceTransformation(connection, facade.HiddenObjectId)),
                 out _, out var transformation))
                 return new MovedObjectAdditionalParameters(transformation);

@@ -19,7 +19,7 @@ public sealed class MovedObjectWithDependencies
     public ConstantList<ProductInstanceOrFamilyId> Dependencies { get; }
 
     /// <summary>
-    /// Дополнительные параметры для перемещенияобъекта
+    /// Дополнительные параметры для перемещения объекта
     /// </summary>
     public MovedObjectAdditionalParameters AdditionalParameters { get; }
 

@@ -27,14 +27,14 @@ internal readonly struct LoadedData {
     public void ApplyForAllData<TContext>(Action<FamilyFacadeId, TContext> familyAction, Action<ModelId, TContext> productAction, TContext context) {
         Guard.ThrowIf.Argument.IsNull(productAction);
         Guard.ThrowIf.Argument.IsNull(familyAction);
-        foreach (var tag in _families)
+        foreach (var family in _families)
         {
-            familyAction(tag.Data.FacadeId, context);
+            familyAction(family.Data.FacadeId, context);
         }
 
-        foreach (var tag in _products)
+        foreach (var productId in _products)
         {
-            productAction(tag, context);
+            productAction(productId, context);
         }
     }
 }

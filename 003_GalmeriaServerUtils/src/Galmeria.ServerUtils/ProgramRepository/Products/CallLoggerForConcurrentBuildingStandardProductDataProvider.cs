@@ -1,8 +1,8 @@
 using System.Diagnostics;
 using System.Text;
 
-using Nanosoft.Collections.WriteProtected.Constant.List;
-using Nanosoft.Common.Logging;
+using Prisarix.Collections.WriteProtected.Constant.List;
+using Prisarix.Common.Logging;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.Products;

@@ -1,4 +1,4 @@
-using Nanosoft.Collections.WriteProtected.Constant.List;
+using Prisarix.Collections.WriteProtected.Constant.List;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.PredefinedFamilies;
@@ -22,11 +22,11 @@ internal abstract class ConcurrentSpecificStandardProductDataProvider<T> : IConc
 
         if (product.ContainsPredefinedFamilies<T>())
         {
-            ProgramProductData pp = new ProgramProductData(product.Id, product.GetProductName(), product.GetProgramViewDatas());
+            ProgramProductData productData = new ProgramProductData(product.Id, product.GetProductName(), product.GetProgramViewDatas());
 
             lock (_syncRoot)
             {
-                _products.Add(pp);
+                _products.Add(productData);
             }
 
             return true;

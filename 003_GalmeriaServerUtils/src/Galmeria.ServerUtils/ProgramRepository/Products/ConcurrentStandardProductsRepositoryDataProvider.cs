@@ -1,5 +1,5 @@
-using Nanosoft.Collections.WriteProtected.Constant.Dictionary;
-using Nanosoft.Collections.WriteProtected.Constant.List;
+using Prisarix.Collections.WriteProtected.Constant.Dictionary;
+using Prisarix.Collections.WriteProtected.Constant.List;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.Utils;
@@ -34,7 +34,7 @@ internal sealed partial class ConcurrentStandardProductsRepositoryDataProvider :
     /// <summary>
     /// Метод возвращает данные стандартных изделий
     /// </summary>
-    /// <returns>Метом возвращает коллекцию данных публикации стандартных ресурсов</returns>
+    /// <returns>Метод возвращает коллекцию данных публикации стандартных ресурсов</returns>
     public ConstantList<IProgramProductData> GetProducts() => SpinInterlocked.CompareExchange(ref _allProducts, static (value, ctx) =>
     {
         Reference<ConstantList<IProgramProductData>> result = value ?? ctx.BuildProducts();
@@ -44,7 +44,7 @@ internal sealed partial class ConcurrentStandardProductsRepositoryDataProvider :
     /// <summary>
     /// Метод возвращает данные стандартных изделий по производным классам
     /// </summary>
-    /// <returns>Метом возвращает коллекцию данных публикации стандартных ресурсов</returns>
+    /// <returns>Метод возвращает коллекцию данных публикации стандартных ресурсов</returns>
     public ConstantDictionary<Type, ConstantList<IProgramProductData>> GetProductsByFamilies() => SpinInterlocked.CompareExchange(ref _allProductsByFamilies, static (value, ctx) =>
     {
         Reference<ConstantDictionary<Type, ConstantList<IProgramProductData>>> result = value ?? ctx.BuildProductsByFamilies();

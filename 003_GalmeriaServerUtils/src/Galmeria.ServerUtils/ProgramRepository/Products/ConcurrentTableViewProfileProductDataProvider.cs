@@ -1,4 +1,4 @@
-using Nanosoft.Collections.WriteProtected.Constant.List;
+using Prisarix.Collections.WriteProtected.Constant.List;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.BasicData.TableView;

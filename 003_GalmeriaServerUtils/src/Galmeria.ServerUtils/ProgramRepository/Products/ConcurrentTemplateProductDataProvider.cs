@@ -1,4 +1,4 @@
-using Nanosoft.Collections.WriteProtected.Constant.List;
+using Prisarix.Collections.WriteProtected.Constant.List;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.Products;
@@ -20,11 +20,11 @@ public sealed class ConcurrentTemplateProductDataProvider : IConcurrentTemplateP
     {
         Guard.ThrowIf.Argument.IsNull(product);
 
-        ProgramProductData pp = new ProgramProductData(product.Id, product.GetProductName(), product.GetProgramViewDatas());
+        ProgramProductData productData = new ProgramProductData(product.Id, product.GetProductName(), product.GetProgramViewDatas());
 
         lock (_syncRoot)
         {
-            _templateData.Add(pp);
+            _templateData.Add(productData);
         }
 
         return true;

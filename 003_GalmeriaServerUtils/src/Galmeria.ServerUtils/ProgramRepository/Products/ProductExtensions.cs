@@ -1,5 +1,5 @@
-using Nanosoft.Collections.WriteProtected.Constant.List;
-using Nanosoft.Extensions;
+using Prisarix.Collections.WriteProtected.Constant.List;
+using Prisarix.Extensions;
 
 using Galmeria.ModelsRepository.BasicData;
 using Galmeria.ModelsRepository.Products;
@@ -23,9 +23,9 @@ internal static class ProductExtensions
 
         var viewData = product.ModelViewsRead.SelectNotNull(view =>
         {
-            if (view.TryGetPredefinedFacade(out ISpaceDwgViewParameters? par) && view.TryGetPredefinedFacade(out IViewName? name))
+            if (view.TryGetPredefinedFacade(out ISpaceDwgViewParameters? viewParameters) && view.TryGetPredefinedFacade(out IViewName? name))
             {
-                return new ProgramViewData(view.Id, name.ViewName, par.ShowProjection);
+                return new ProgramViewData(view.Id, name.ViewName, viewParameters.ShowProjection);
             }
 
             return null;

@@ -16,7 +16,7 @@ namespace Galmeria.ServerUtils.Trace.Merge
 		private readonly IConcurrentTraceAdjuster _traceAdjuster;
 
 		public ConcurrentTraceMerger(
-            IReadOnlyList<global::Galmeria.ServerUtils.Trace.Merge.IConcurrentTraceMergePrecondition> preconditions
+            IReadOnlyList<IConcurrentTraceMergePrecondition> preconditions
             , IConcurrentTraceAdjuster traceAdjuster
         )
         {
