@@ -211,8 +211,8 @@ namespace Galmeria.CadPlatform.CadInteropServicesExtensions
         /// Opens a database block table records.
         /// </summary>
         /// <param name="openService">Cad open object service.</param>
-        /// <param name="blockTableRecordName">Имя записи блокируемой таблицы.</param>
-        /// <param name="blockTable">Блокируемая таблица.</param>
+        /// <param name="blockTableRecordName">Имя записи таблицы блоков.</param>
+        /// <param name="blockTable">Таблица блоков.</param>
         /// <param name="openMode">Open mode.</param>
         /// <param name="blockTableRecord">Block table record.</param>
         public static bool TryOpenTableRecordByName(

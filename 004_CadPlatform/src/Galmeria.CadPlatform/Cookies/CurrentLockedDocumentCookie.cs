@@ -11,7 +11,7 @@ namespace Galmeria.CadPlatform.Cookies
         private readonly LockedDocumentCookie _lockedDocumentCookie;
 
         /// <summary>
-        /// Конструктор для ссылки на документ с блокировкой для чтения и записи. Текущий документ будет переключаться на документ, ссылка на который будет содеражаться в этой ссылке
+        /// Конструктор для ссылки на документ с блокировкой для чтения и записи. Текущий документ будет переключаться на документ, ссылка на который будет содержаться в этой ссылке
         /// </summary>
         public CurrentLockedDocumentCookie(ICurrentDocumentCookie currentDocumentCookie, LockedDocumentCookie lockedDocumentCookie)
         {

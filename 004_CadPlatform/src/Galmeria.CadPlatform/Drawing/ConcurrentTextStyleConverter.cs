@@ -23,9 +23,9 @@ namespace Galmeria.CadPlatform.Drawing
             Guard.ThrowIf.Argument.IsNull(databaseProvider);
 
             var databaseCookie = databaseProvider.GetDatabase(openCadObjectService);
-            if (!_textStyleProvider.TryGetTextStyleId(((CadDatabaseReadonlyCookie)databaseCookie).Id, textStyle, out ObjectId result))
+            if (!_textStyleProvider.TryGetTextStyleId(databaseCookie.Id, textStyle, out ObjectId result))
             {
-                result = ((CadDatabaseReadonlyCookie)databaseCookie).GetCurrentTextStyleId();
+                result = databaseCookie.GetCurrentTextStyleId();
             }
 
             return result;

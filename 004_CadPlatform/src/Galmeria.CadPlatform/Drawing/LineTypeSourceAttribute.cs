@@ -1,7 +1,7 @@
 namespace Galmeria.CadPlatform.Drawing
 {
     /// <summary>
-    /// Атрибут для определения типа лини, который предоставлятет библиотека CadPlatform
+    /// Атрибут для определения типа линии, который предоставляет библиотека CadPlatform
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class LineTypeSourceAttribute : Attribute

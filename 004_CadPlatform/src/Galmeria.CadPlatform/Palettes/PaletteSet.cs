@@ -20,7 +20,7 @@ namespace Galmeria.CadPlatform.Palettes
         }
 
         /// <summary>
-        /// Получает идентификатор целостноого набора палитр
+        /// Получает идентификатор целостного набора палитр
         /// </summary>
         public PaletteSetId Id => _paletteSetDelegate.Id;
 

@@ -27,8 +27,7 @@ namespace Galmeria.CadPlatform.Palettes
         {
             Guard.ThrowIf.Argument.IsNull(paletteSetDescriptor);
 
-            var result = _paletteSetDelegateFactory.Provide(_paletteManager, paletteSetDescriptor);
-            return new PaletteSet(_paletteManager, result);
+            return new PaletteSet(_paletteManager, _paletteSetDelegateFactory.Provide(_paletteManager, paletteSetDescriptor));
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Galmeria.CadPlatform.Resources {
         }
         
         /// <summary>
-        ///   Ищет локализованную строку, похожую на Processing_command.
+        ///   Ищет локализованную строку, похожую на Processing command.
         /// </summary>
         public static string ProcessingCommand {
             get {

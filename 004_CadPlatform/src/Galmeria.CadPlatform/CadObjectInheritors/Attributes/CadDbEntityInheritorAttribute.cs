@@ -1,7 +1,7 @@
 namespace Galmeria.CadPlatform.CadObjectInheritors.Attributes
 {
     /// <summary>
-    /// Атрибут для определения дополнительных данных конкретного представителя CadDbEntity, талих как типа данных обработки конкретного объекта контекстным меню
+    /// Атрибут для определения дополнительных данных конкретного представителя CadDbEntity, таких как типа данных обработки конкретного объекта контекстным меню
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class CadDbEntityInheritorAttribute : Attribute

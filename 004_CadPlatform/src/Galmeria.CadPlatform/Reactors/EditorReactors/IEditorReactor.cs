@@ -66,7 +66,7 @@ public interface IEditorReactor
     /// </summary>
     /// <param name="cadEnvironment"></param>
     /// <param name="database"></param>
-    /// <param name="actualName">Имя, фактически использованное пр осуществлении сохрания. Может не совпадать с интендед имени.</param>
+    /// <param name="actualName">Имя, фактически использованное при осуществлении сохранения. Может не совпадать с предполагаемым именем.</param>
     /// <param name="isAutoSave">Равно ненулю, если системой производится автоматическое сохранение файла, и равно нулю - в противном случае</param>
     void SaveComplete(CadEnvironment cadEnvironment, CadDatabaseCookie database, string actualName, bool isAutoSave);
 
@@ -88,20 +88,20 @@ public interface IEditorReactor
     /// </summary>
     /// <param name="cadEnvironment"></param>
     /// <param name="databaseTo">База данных, в которую производится клонирование.</param>
-    /// <param name="idMapping">Маппинг натурального клонирования</param>
+    /// <param name="idMapping">Маппинг глубокого клонирования</param>
     void BeginDeepClone(CadEnvironment cadEnvironment, CadDatabaseCookie databaseTo, DbIdMappingCookie idMapping);
 
     /// <summary>
-    /// Вызывается в случае прекращения работы процесса натурального клонирования из-за возникшей ошибки.
+    /// Вызывается в случае прекращения работы процесса глубокого клонирования из-за возникшей ошибки.
     /// </summary>
     /// <param name="cadEnvironment"></param>
-    /// <param name="idMapping">Маппинг натурального клонирования</param>
+    /// <param name="idMapping">Маппинг глубокого клонирования</param>
     void AbortDeepClone(CadEnvironment cadEnvironment, DbIdMappingCookie idMapping);
 
     /// <summary>
-    /// Вызывается после окончания процесса натурального клонирования.
+    /// Вызывается после окончания процесса глубокого клонирования.
     /// </summary>
     /// <param name="cadEnvironment"></param>
-    /// <param name="idMapping">Маппинг натурального клонирования</param>
+    /// <param name="idMapping">Маппинг глубокого клонирования</param>
     void EndDeepClone(CadEnvironment cadEnvironment, DbIdMappingCookie idMapping);
 }
