@@ -63,8 +63,8 @@ namespace Galmeria.ModelsRepository.Graph.Adjusting
         protected override GripGroup GetGripGroup(T facade, out IReadOnlyList<FamilyId> dependencies)
         {
             Guard.ThrowIf.Argument.IsNull(facade, nameof(facade));
-            using var repository = _repository.ReadConnection(true);
-            var position = _leaderTransformer.GetGlobalPositionsWithDependencies(repository, facade, out dependencies);
+            using var readAccess = _repository.ReadConnection(true);
+            var position = _leaderTransformer.GetGlobalPositionsWithDependencies(readAccess, facade, out dependencies);
             return new GripGroup(new[] { position.LeaderPosition3D, position.ExtensionLinePosition3D  });
         }
     }

@@ -166,7 +166,7 @@ namespace Galmeria.ModelsRepository.Graph.Adjusting
                 var thisDirection = thisConnection.Direction;
                 if (thisDirection.IsCodirectional(otherConnectionMatrix.ZAxis()))
                 {
-                    var epsilon = Radian.MaxValue;
+                    var smallestDeviationAngle = Radian.MaxValue;
 
                     var referenceAxis = otherConnectionMatrix.YAxis();
                     var currentAxis = inverseThisConnectionMatrix.YAxis();
@@ -175,10 +175,10 @@ namespace Galmeria.ModelsRepository.Graph.Adjusting
                     foreach (var availableAngle in availableAngles)
                     {
                         var deviationAngle = Radian.Abs(availableAngle.Radian - Radian.Abs(angle.Radian));
-                        if (deviationAngle.LessThan(epsilon, Radian.Zero))
+                        if (deviationAngle.LessThan(smallestDeviationAngle, Radian.Zero))
                         {
                             rotationAngle = availableAngle;
-                            epsilon = deviationAngle;
+                            smallestDeviationAngle = deviationAngle;
                         }
                     }
                 }

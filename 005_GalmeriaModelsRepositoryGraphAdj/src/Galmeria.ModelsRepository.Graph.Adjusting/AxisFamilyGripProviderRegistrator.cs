@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Galmeria.Container;
-using Galmeria.Container.Registration;
+using Galmeria.Core.Container.Registration;
 using Galmeria.Core.Container;
 using Galmeria.Core.Container.Attributes;
 using Galmeria.Core.Container.LifetimeScopes;

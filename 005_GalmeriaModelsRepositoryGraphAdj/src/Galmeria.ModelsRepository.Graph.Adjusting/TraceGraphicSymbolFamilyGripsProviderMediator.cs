@@ -55,9 +55,9 @@ internal sealed class TraceGraphicSymbolFamilyGripsProviderMediator : GripPointP
     {
         Guard.ThrowIf.Argument.IsNull(readAccess);
 
-        var axisFamilyFacade = traceGraphicSymbolFamily.Facade().HiddenObjectId;
+        var hiddenObjectId = traceGraphicSymbolFamily.Facade().HiddenObjectId;
 
-        if (!TryGetAxisFamily(readAccess, axisFamilyFacade, out IAxis? axis))
+        if (!TryGetAxisFamily(readAccess, hiddenObjectId, out IAxis? axis))
         {
             return;
         }
