@@ -66,21 +66,17 @@ internal sealed class ParametricGraphicKey
         var bytesListSizeBuilder =
             FasterHeapSizeTracking.HeapSizeUpperBoundBuilderHelper.ByteArraySizeBuilder(Bytes);
 
-        var parametricGraphicKeyBuilder =
-            FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
-                .ForReferenceType<ParametricGraphicKey>(
-                    variablesListSizeBuilder,
-                    bytesListSizeBuilder);
-
-        var sizeBytes = parametricGraphicKeyBuilder.Build();
-
-        return sizeBytes;
+        return FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
+            .ForReferenceType<ParametricGraphicKey>(
+                variablesListSizeBuilder,
+                bytesListSizeBuilder)
+            .Build();
     }
 
     private FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
         GetVariablesListSizeBuilder()
     {
-        var stringBuilders = new FasterHeapSizeTracking.HeapSizeUpperBoundBuilder[Variables.Count];
+        var variableBuilders = new FasterHeapSizeTracking.HeapSizeUpperBoundBuilder[Variables.Count];
         for (var i = 0; i < Variables.Count; ++i)
         {
             var variable = Variables[i];
@@ -93,20 +89,18 @@ internal sealed class ParametricGraphicKey
                 FasterHeapSizeTracking.HeapSizeUpperBoundBuilderHelper.StringSizeBuilder(
                     variable.Value);
 
-            var variableBuilder =
+            variableBuilders[i] =
                 FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
                     .ForValueType<ParametricGraphicKeyVariable>(
                         nameBuilder,
                         valueBuilder);
-
-            stringBuilders[i] = variableBuilder;
         }
 
         return FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
             .ForValueType<ConstantList<ParametricGraphicKeyVariable>>(
                 FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
                     .ForReferenceType<IReadOnlyList<ParametricGraphicKeyVariable>>(
-                        stringBuilders));
+                        variableBuilders));
     }
 
     private static readonly ParametricGraphicKeyVariableByNameComparer

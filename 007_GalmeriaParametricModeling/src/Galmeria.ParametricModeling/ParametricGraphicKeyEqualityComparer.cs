@@ -61,9 +61,7 @@ internal sealed class ParametricGraphicKeyEqualityComparer : IFasterEqualityComp
                 byteIndex: realLen);
         }
 
-        var hashCode = ComputeFnv1AHash64(bytes.AsSpan(start: 0, length: buffLen));
-
-        return hashCode;
+        return ComputeFnv1AHash64(bytes.AsSpan(start: 0, length: buffLen));
     }
 
     private static long ComputeFnv1AHash64(ReadOnlySpan<byte> data)

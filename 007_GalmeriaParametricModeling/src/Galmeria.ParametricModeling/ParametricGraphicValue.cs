@@ -53,15 +53,11 @@ internal sealed record ParametricGraphicValue
         var surfaceAreaBuilder =
             FasterHeapSizeTracking.HeapSizeUpperBoundBuilderHelper.AreaSizeBuilder();
 
-        var parametricGraphicValueBuilder =
-            FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
-                .ForReferenceType<ParametricGraphicValue>(
-                    connectionPointsDictionaryBuilder,
-                    surfaceAreaBuilder);
-
-        var sizeBytes = parametricGraphicValueBuilder.Build();
-
-        return sizeBytes;
+        return FasterHeapSizeTracking.HeapSizeUpperBoundBuilder
+            .ForReferenceType<ParametricGraphicValue>(
+                connectionPointsDictionaryBuilder,
+                surfaceAreaBuilder)
+            .Build();
     }
 
     private FasterHeapSizeTracking.HeapSizeUpperBoundBuilder

@@ -64,9 +64,7 @@ internal sealed class ParametricGraphicValueObjectSerializer
         var yAxis = ReadVector3();
         var zAxis = ReadVector3();
 
-        var transformationMatrix = new TransformationMatrix(ref position3D, ref xAxis, ref yAxis, ref zAxis);
-
-        return transformationMatrix;
+        return new TransformationMatrix(ref position3D, ref xAxis, ref yAxis, ref zAxis);
     }
 
     private Prisarix.Common.InternationalSystemOfUnits.Meter ReadMeter()

@@ -76,13 +76,13 @@ internal sealed class FasterLogSizeManager<TKey, TValue> : IFasterLogSizeManager
 		var size = 0L;
 
 		if (key != null)
-			size += checked((long)key.SizeBytes);
+			size += key.SizeBytes;
 
 		// Tombstone record should have null value,
 		// because no value was actually saved in the log.
 		// But just in case, we will perform the same check.
 		if (!info.Tombstone && value != null)
-			size += checked((long)value.SizeBytes);
+			size += value.SizeBytes;
 
 		return size;
 	}

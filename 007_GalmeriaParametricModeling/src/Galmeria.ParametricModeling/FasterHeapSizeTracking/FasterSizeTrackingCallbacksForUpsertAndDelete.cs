@@ -48,18 +48,18 @@ internal sealed class FasterSizeTrackingCallbacksForUpsertAndDelete<TKey, TValue
 		ref TKey key,
 		ref TValue input,
 		ref TValue existingValue,
-		ref TValue locationToPlaceExisitngValue,
+		ref TValue locationToPlaceExistingValue,
 		ref TValue output,
 		ref UpsertInfo upsertInfo,
 		WriteReason reason)
 	{
-		ThrowIf.Argument.IsNull(locationToPlaceExisitngValue, nameof(locationToPlaceExisitngValue));
+		ThrowIf.Argument.IsNull(locationToPlaceExistingValue, nameof(locationToPlaceExistingValue));
 		ThrowIf.Argument.IsNull(key, nameof(key));
 
 		if (reason == WriteReason.CopyToReadCache)
 			return;
 
-		var heapSizeToAdd = key.SizeBytes + locationToPlaceExisitngValue.SizeBytes;
+		var heapSizeToAdd = key.SizeBytes + locationToPlaceExistingValue.SizeBytes;
 		_logSizeManager.AddTrackedSize(heapSizeToAdd);
 	}
 
@@ -68,13 +68,11 @@ internal sealed class FasterSizeTrackingCallbacksForUpsertAndDelete<TKey, TValue
 		ThrowIf.Argument.IsNull(valueToDelete, nameof(valueToDelete));
 		ThrowIf.Argument.IsNull(key, nameof(key));
 
-		var valueHeapSize = checked((long)valueToDelete.SizeBytes);
-		_logSizeManager.AddTrackedSize(sizeBytes: -valueHeapSize);
+		_logSizeManager.AddTrackedSize(sizeBytes: -valueToDelete.SizeBytes);
 
 		if (deleteInfo.RecordInfo.Invalid)
 		{
-			var keyHeapSize = checked((long)key.SizeBytes);
-			_logSizeManager.AddTrackedSize(sizeBytes: -keyHeapSize);
+			_logSizeManager.AddTrackedSize(sizeBytes: -key.SizeBytes);
 		}
 
 		return true;
@@ -84,8 +82,7 @@ internal sealed class FasterSizeTrackingCallbacksForUpsertAndDelete<TKey, TValue
 	{
 		ThrowIf.Argument.IsNull(keyForTombstoneRecord, nameof(keyForTombstoneRecord));
 
-		var keyHeapSize = checked((long)keyForTombstoneRecord.SizeBytes);
-		_logSizeManager.AddTrackedSize(sizeBytes: keyHeapSize);
+		_logSizeManager.AddTrackedSize(sizeBytes: keyForTombstoneRecord.SizeBytes);
 	}
 
 	public void Dispose() => _logSizeManager.Dispose();
