@@ -11,27 +11,24 @@ using Prisarix.Common.Guard;
 namespace Galmeria.RepositoryCommands.VCS.Handlers;
 
 [InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]
-internal sealed class ConcurrentCreateCommitInNewBranchCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput,
-    CreateCommitInNewBranchCommand>
+internal sealed class ConcurrentCreateCommitCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput,
+    CreateCommitCommand>
 {
     private readonly IConcurrentRepository _repository;
 
-    public ConcurrentCreateCommitInNewBranchCommandHandler(IConcurrentRepository repository)
+    public ConcurrentCreateCommitCommandHandler(IConcurrentRepository repository)
     {
         ThrowIf.Argument.IsNull(repository);
         _repository = repository;
     }
 
-    public bool TryHandle(CreateCommitInNewBranchCommand input, out EmptyOutput output)
+    public bool TryHandle(CreateCommitCommand input, out EmptyOutput output)
     {
         ThrowIf.Argument.IsNull(input);
 
         output = default;
 
-        var result = _repository
-            .TryExecuteVCSWriteTransaction(x => x.CreateCommitInNewBranch(input.CommitMessage, input.NewBranchName),
-                TransactionDescription.Commit);
-        
-        return result;
+        return _repository
+            .TryExecuteVCSWriteTransaction(x => x.CreateCommit(input.CommitMessage), TransactionDescription.Commit);
     }
 }

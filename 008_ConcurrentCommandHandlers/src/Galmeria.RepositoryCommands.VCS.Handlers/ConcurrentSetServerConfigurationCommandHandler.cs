@@ -11,26 +11,25 @@ using Prisarix.Common.Guard;
 namespace Galmeria.RepositoryCommands.VCS.Handlers;
 
 [InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]
-internal sealed class ConcurrentCreateCommitCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput,
-    CreateCommitCommand>
+internal sealed class ConcurrentSetServerConfigurationCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput,
+    SetServerConfigurationCommand>
 {
     private readonly IConcurrentRepository _repository;
 
-    public ConcurrentCreateCommitCommandHandler(IConcurrentRepository repository)
+    public ConcurrentSetServerConfigurationCommandHandler(IConcurrentRepository repository)
     {
         ThrowIf.Argument.IsNull(repository);
         _repository = repository;
     }
 
-    public bool TryHandle(CreateCommitCommand input, out EmptyOutput output)
+    public bool TryHandle(SetServerConfigurationCommand input, out EmptyOutput output)
     {
         ThrowIf.Argument.IsNull(input);
 
         output = default;
 
-        var result = _repository
-            .TryExecuteVCSWriteTransaction(x => x.CreateCommit(input.CommitMessage), TransactionDescription.Commit);
-        
-        return result;
+        return _repository
+            .TryExecuteVCSWriteTransaction(connection => connection.SetNewConfiguration(input.Configuration),
+                TransactionDescription.Pull);
     }
 }

@@ -11,24 +11,25 @@ using Prisarix.Common.Guard;
 namespace Galmeria.RepositoryCommands.VCS.Handlers;
 
 [InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]
-internal sealed class ConcurrentCheckoutCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput, CheckoutCommand>
+internal sealed class ConcurrentCreateCommitInNewBranchCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput,
+    CreateCommitInNewBranchCommand>
 {
     private readonly IConcurrentRepository _repository;
 
-    public ConcurrentCheckoutCommandHandler(IConcurrentRepository repository)
+    public ConcurrentCreateCommitInNewBranchCommandHandler(IConcurrentRepository repository)
     {
         ThrowIf.Argument.IsNull(repository);
         _repository = repository;
     }
 
-    public bool TryHandle(CheckoutCommand input, out EmptyOutput output)
+    public bool TryHandle(CreateCommitInNewBranchCommand input, out EmptyOutput output)
     {
         ThrowIf.Argument.IsNull(input);
 
         output = default;
 
-        var result = _repository
-            .TryExecuteVCSWriteTransaction(x => x.Checkout(input.CommitId), TransactionDescription.Checkout);
-        return result;
+        return _repository
+            .TryExecuteVCSWriteTransaction(x => x.CreateCommitInNewBranch(input.CommitMessage, input.NewBranchName),
+                TransactionDescription.Commit);
     }
 }

@@ -11,27 +11,23 @@ using Prisarix.Common.Guard;
 namespace Galmeria.RepositoryCommands.VCS.Handlers;
 
 [InstancePerMatchingLifetimeScope(typeof(IProjectLifetimeTag))]
-internal sealed class ConcurrentSetServerConfigurationCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput,
-    SetServerConfigurationCommand>
+internal sealed class ConcurrentCheckoutCommandHandler : IConcurrentRepositoryCommandHandler<EmptyOutput, CheckoutCommand>
 {
     private readonly IConcurrentRepository _repository;
 
-    public ConcurrentSetServerConfigurationCommandHandler(IConcurrentRepository repository)
+    public ConcurrentCheckoutCommandHandler(IConcurrentRepository repository)
     {
         ThrowIf.Argument.IsNull(repository);
         _repository = repository;
     }
 
-    public bool TryHandle(SetServerConfigurationCommand input, out EmptyOutput output)
+    public bool TryHandle(CheckoutCommand input, out EmptyOutput output)
     {
         ThrowIf.Argument.IsNull(input);
 
         output = default;
 
-        var result = _repository
-            .TryExecuteVCSWriteTransaction(connection => connection.SetNewConfiguration(input.Configuration),
-                TransactionDescription.Pull);
-        
-        return result;
+        return _repository
+            .TryExecuteVCSWriteTransaction(x => x.Checkout(input.CommitId), TransactionDescription.Checkout);
     }
 }
